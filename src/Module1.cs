@@ -51,10 +51,10 @@ internal partial class Module1
     internal static ulong __exit_list_size_app_domain;
 
     [FixedAddressValueType]
-    internal unsafe static delegate*<void>* __onexitbegin_app_domain;
+    internal unsafe static void** __onexitbegin_app_domain;
 
     [FixedAddressValueType]
-    internal unsafe static delegate*<void>* __onexitend_app_domain;
+    internal unsafe static void** __onexitend_app_domain;
 
     [FixedAddressValueType]
     internal static BalloonHandleBox BalloonHandleBox;
@@ -567,10 +567,11 @@ internal partial class Module1
     [SuppressUnmanagedCodeSecurity]
     public extern static void Sleep(uint p0);
 
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("msvcr90_clr0400.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "__DestructExceptionObject", SetLastError = true)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern static void ReportError(string p0, Exception p1);
+    /// <summary>Raises the module's load failure with its message and the original exception.</summary>
+    public static void ReportError(string p0, Exception p1)
+    {
+        throw new ModuleLoadException(p0, p1);
+    }
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [DllImport("msvcr90_clr0400.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "__DestructExceptionObject", SetLastError = true)]
@@ -582,10 +583,11 @@ internal partial class Module1
     [SuppressUnmanagedCodeSecurity]
     public extern static void ClearErrors();
 
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [DllImport("msvcr90_clr0400.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "__CxxSetUnhandledExceptionFilter", SetLastError = true)]
-    [SuppressUnmanagedCodeSecurity]
-    public extern static void ChainException(Exception p0, Exception p1);
+    /// <summary>Raises the module's load failure keeping both the original and the cleanup failure.</summary>
+    public static void ChainException(Exception p0, Exception p1)
+    {
+        throw new ModuleLoadException("The C++ module failed to load and its cleanup failed.\n", p0, p1);
+    }
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [DllImport("msvcr90_clr0400.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "__CxxSetTerminate", SetLastError = true)]
@@ -1510,11 +1512,11 @@ internal partial class Module1
 
     internal unsafe static void ReleaseToolTipHandle()
     {
-        if (toolTipHandle != null)
+        if (toolTipServiceInstance != null)
         {
             // After the delete the handle is cleared, so releasing it again does nothing.
-            delete(toolTipHandle);
-            toolTipHandle = null;
+            delete(toolTipServiceInstance);
+            toolTipServiceInstance = null;
         }
     }
 

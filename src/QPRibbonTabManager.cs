@@ -43,12 +43,12 @@ public class QPRibbonTabManager
     }
 
     /// <summary>
-    /// While Module1.gc is zero, stores the gap between the frame's new height and the panel's
-    /// expanded or floating height, e.g. frame 240 and panel 200 give 40.
+    /// While Module1.QPFrameCaptionHeight is zero, stores the gap between the frame's new height
+    /// and the panel's expanded or floating height, e.g. frame 240 and panel 200 give 40.
     /// </summary>
     public static void OnQPFrameSizeChanged(Object sender, SizeChangedEventArgs e)
     {
-        if (Module1.gc == 0)
+        if (Module1.QPFrameCaptionHeight == 0)
         {
             RibbonTab mQPTab = GetQPTab();
             RibbonPanel panel = null;
@@ -69,7 +69,7 @@ public class QPRibbonTabManager
                 // a later resize can set it.
                 if ((Int32)(height) > 0)
                 {
-                    Module1.gc = (e.NewSize.Height - height);
+                    Module1.QPFrameCaptionHeight = (e.NewSize.Height - height);
                 }
             }
         }
@@ -92,7 +92,7 @@ public class QPRibbonTabManager
                 // either one triggers the service calls.
                 if (mX != x || mY != (UInt32)frame.Top)
                 {
-                    QPPanelEventService* service = Module1.pi();
+                    QPPanelEventService* service = Module1.GetQPPanelEventService();
                     Module1.pb(service);
                 }
             }
@@ -114,6 +114,45 @@ public class QPRibbonTabManager
     public static void OnQPFrameLBtnUp(Object obj, MouseButtonEventArgs arg)
     {
         mbDraging = false;
+    }
+
+    /// <summary>
+    /// Attaches the frame handlers to the QP panel's floating frame, once per frame.
+    /// </summary>
+    public static void AddFrameEventHandlers()
+    {
+        RibbonTab tab = GetQPTab();
+        RibbonPanel panel = tab?.RibbonControl?.FindPanelByAlias(QPPanelAlias(), false);
+        RibbonPanelFrame frame = panel?.FloatingFrame;
+        if (frame != null && frame != mFrame)
+        {
+            frame.SizeChanged += OnQPFrameSizeChanged;
+            frame.MouseMove += OnQPFrameMouseMove;
+            frame.MouseLeftButtonDown += OnQPFrameLBtnDown;
+            frame.MouseLeftButtonUp += OnQPFrameLBtnUp;
+            frame.DockClick += Module1.OnQPFrameClickDock;
+            mFrame = frame;
+        }
+    }
+
+    /// <summary>
+    /// Lets the ribbon control's context menu open the QP panel's menu, once per control.
+    /// </summary>
+    public static void AddRibbonEventHandlers(RibbonControl ctl)
+    {
+        if (ctl != mCtl)
+        {
+            if (mHandler == null)
+            {
+                mHandler = (sender, e) => Module1.OpenQPPanelContextMenu();
+            }
+            if (mCtl != null)
+            {
+                mCtl.RibbonContextMenuOpening -= mHandler;
+            }
+            ctl.RibbonContextMenuOpening += mHandler;
+            mCtl = ctl;
+        }
     }
 
     public static string QPTabSetId() { return mQPTabSetId; }
