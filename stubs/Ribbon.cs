@@ -5,6 +5,8 @@
 // object, because a class with a field of a WPF type does not load where WPF is missing (Mono).
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows;
 using Autodesk.AutoCAD.Runtime;
 
@@ -17,14 +19,26 @@ namespace Autodesk.Windows
         /// <summary>Raised when the ribbon's context menu is asked for.</summary>
         public event RibbonContextMenuEventHandler RibbonContextMenuOpening;
 
-        public List<RibbonTab> Tabs { get; } = new List<RibbonTab>();
+        public RibbonControl()
+        {
+            Tabs.CollectionChanged += (sender, e) =>
+            {
+                foreach (RibbonTab tab in e.NewItems ?? new RibbonTab[0])
+                {
+                    tab.RibbonControl = this;
+                }
+            };
+        }
+
+        /// <summary>The tabs, contextual ones included; a tab added here knows its control.</summary>
+        public ObservableCollection<RibbonTab> Tabs { get; } = new ObservableCollection<RibbonTab>();
 
         public IRibbonControlHostWindow HostWindow { get; set; }
 
         /// <summary>Finds a shown tab by its id.</summary>
         public RibbonTab FindTab(string id)
         {
-            return Tabs.Find(tab => tab.IsVisible && tab.Id == id);
+            return Tabs.FirstOrDefault(tab => tab.IsVisible && tab.Id == id);
         }
 
         /// <summary>Finds a panel in the shown tabs, or in the active one only.</summary>
@@ -59,6 +73,17 @@ namespace Autodesk.Windows
     public interface IRibbonControlHostWindow
     {
         IntPtr WindowHandle { get; }
+    }
+
+    /// <summary>The native window that hosts a ribbon control.</summary>
+    public class RibbonControlHostWindow : IRibbonControlHostWindow
+    {
+        public RibbonControlHostWindow(IntPtr windowHandle)
+        {
+            WindowHandle = windowHandle;
+        }
+
+        public IntPtr WindowHandle { get; }
     }
 
     public class RibbonTab
@@ -148,7 +173,9 @@ namespace Autodesk.Windows
                 }
                 if (value)
                 {
-                    floatingFrame = new RibbonPanelFrame(this) { Left = InitialFloatingLocation.X, Top = InitialFloatingLocation.Y };
+                    RibbonPanelFrame frame = new RibbonPanelFrame(this) { Left = InitialFloatingLocation.X, Top = InitialFloatingLocation.Y };
+                    floatingFrame = frame;
+                    frame.Show();
                     Floated?.Invoke(this, EventArgs.Empty);
                 }
                 else
