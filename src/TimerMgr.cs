@@ -59,6 +59,7 @@ internal unsafe class TimerMgr : IDisposable
 		m_pDelayTimer.Interval = delay;
 
 		EventHandler value = new EventHandler(this.OnDelayTick);
+		m_pDelayTimer.Tick -= value;
 		m_pDelayTimer.Tick += value;
 
 		m_pDelayTimer.Start();
@@ -87,6 +88,12 @@ internal unsafe class TimerMgr : IDisposable
 		if (disposing)
 		{
 			StopTimers();
+			if (m_pDelayTimer != null)
+			{
+				m_pDelayTimer.Tick -= new EventHandler(this.OnDelayTick);
+			}
+			m_pCheckTimer?.Dispose();
+			m_pDelayTimer?.Dispose();
 		}
 	}
 

@@ -66,7 +66,11 @@ public unsafe class ToolTipTests
         timers.Stop();
         Assert.False(timers.m_pCheckTimer.Enabled);
         Assert.True(timers.m_pDelayTimer.Enabled);
+        int disposed = 0;
+        timers.m_pDelayTimer.Disposed += (s, e) => disposed++;
+        timers.m_pCheckTimer.Disposed += (s, e) => disposed++;
         timers.Dispose();
+        Assert.Equal(2, disposed);
         timers.OnDelayTick(null, EventArgs.Empty);
         Assert.Equal(1, tip.ShowCount);
     }
