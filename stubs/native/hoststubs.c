@@ -1,7 +1,7 @@
 /*
  * Stand-in for the native libraries that the module imports (the host's string and string array
  * accessors and the C runtime's wcscpy_s and _cexit), built by stubs/HostStubs.csproj with gcc.
- * GlueModule.dll.config maps each import that a runnable job calls to a function here, or to libc.
+ * GlueModule.dll.config maps each import that runs here to a function here, or to libc.
  * Strings are 2-byte characters, null-terminated, as on the host's platform.
  */
 #include <errno.h>
