@@ -38,7 +38,7 @@ internal partial class Module1
         {
             if (!flag)
             {
-                ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&DeleteNative), ptr);
+                ___CxxCallUnwindDelDtor(&DeleteNative, ptr);
             }
         }
         if (result != null)

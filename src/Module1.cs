@@ -22,7 +22,6 @@ using CommandToolTipSetting = Autodesk.AutoCAD.Windows.CommandToolTipSetting;
 using Exception = System.Exception;
 using InfoBalloonEventArgs = Autodesk.AutoCAD.Windows.InfoBalloonEventArgs;
 using InfoBalloonManager = Autodesk.AutoCAD.Windows.InfoBalloonManager;
-using Window = System.Windows.Window;
 
 internal partial class Module1
 {
@@ -785,7 +784,7 @@ internal partial class Module1
                 // half-built object.
                 if (!flag)
                 {
-                    ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&DeleteNative), ptr);
+                    ___CxxCallUnwindDelDtor(&DeleteNative, ptr);
                 }
             }
             return result;
@@ -816,7 +815,7 @@ internal partial class Module1
             {
                 if (!flag)
                 {
-                    ___CxxCallUnwindDelDtor((delegate*<void*, void>)(&DeleteNative), ptr);
+                    ___CxxCallUnwindDelDtor(&DeleteNative, ptr);
                 }
             }
             return result;
@@ -898,7 +897,7 @@ internal partial class Module1
     internal static void RepositionRibbonTabs(int nOffset)
     {
         // Tabs are moved only after the ribbon palette set exists.
-        if (!((DisposableWrapper)RibbonServices.RibbonPaletteSet == (DisposableWrapper)null))
+        if (RibbonServices.RibbonPaletteSet != null)
         {
             RibbonServicesInternal.RepositionTabs(nOffset);
         }
@@ -1107,7 +1106,7 @@ internal partial class Module1
     internal static void AddQPRibbonPanel()
     {
         RibbonPaletteSet ribbonPaletteSet = RibbonServices.CreateRibbonPaletteSet();
-        if (((DisposableWrapper)ribbonPaletteSet != (DisposableWrapper)null) && ribbonPaletteSet.RibbonControl != null && ribbonPaletteSet.RibbonContent != null)
+        if (ribbonPaletteSet != null && ribbonPaletteSet.RibbonControl != null && ribbonPaletteSet.RibbonContent != null)
         {
             RibbonControl ribbonControl = ribbonPaletteSet.RibbonControl;
             QPRibbonTabManager.AddRibbonEventHandlers(ribbonControl);
@@ -1173,8 +1172,8 @@ internal partial class Module1
                 // it on-screen.
                 if (ribbonPanel2.FloatingFrame != null)
                 {
-                    ((Window)ribbonPanel2.FloatingFrame).Left = -1000.0;
-                    ((Window)ribbonPanel2.FloatingFrame).Top = -1000.0;
+                    ribbonPanel2.FloatingFrame.Left = -1000.0;
+                    ribbonPanel2.FloatingFrame.Top = -1000.0;
                 }
             }
         }
@@ -1187,9 +1186,9 @@ internal partial class Module1
         double num = (panel.IsExpanded ? panel.ExpandedHeight : panel.FloatingHeight);
         if (panel.FloatingFrame != null)
         {
-            if (((FrameworkElement)panel.FloatingFrame).ActualWidth > 0.0)
+            if (panel.FloatingFrame.ActualWidth > 0.0)
             {
-                *dWidth = ((FrameworkElement)panel.FloatingFrame).ActualWidth;
+                *dWidth = panel.FloatingFrame.ActualWidth;
             }
             *dHeight = QPFrameCaptionHeight + num;
         }
@@ -1207,11 +1206,11 @@ internal partial class Module1
         {
             // The current frame position is clamped to the display limits and written back, so a
             // panel left off-screen is brought into view.
-            Point point = new Point(((Window)ribbonPanel.FloatingFrame).Left, ((Window)ribbonPanel.FloatingFrame).Top);
+            Point point = new Point(ribbonPanel.FloatingFrame.Left, ribbonPanel.FloatingFrame.Top);
             VerifyForDisplayContraint(ref point, ribbonPanel);
             Point point2 = point;
-            ((Window)ribbonPanel.FloatingFrame).Top = point2.Y;
-            ((Window)ribbonPanel.FloatingFrame).Left = point2.X;
+            ribbonPanel.FloatingFrame.Top = point2.Y;
+            ribbonPanel.FloatingFrame.Left = point2.X;
         }
     }
 
@@ -1234,7 +1233,7 @@ internal partial class Module1
                 return;
             }
             RibbonPaletteSet ribbonPaletteSet = RibbonServices.RibbonPaletteSet;
-            if ((DisposableWrapper)ribbonPaletteSet != (DisposableWrapper)null)
+            if (ribbonPaletteSet != null)
             {
                 ribbonPaletteSet.Visible = true;
             }
@@ -1255,8 +1254,8 @@ internal partial class Module1
             // skipped unless the panel is floating and has a frame.
             VerifyForDisplayContraint(ref point, ribbonPanel);
             Point point2 = point;
-            ((Window)ribbonPanel.FloatingFrame).Top = point2.Y;
-            ((Window)ribbonPanel.FloatingFrame).Left = point2.X;
+            ribbonPanel.FloatingFrame.Top = point2.Y;
+            ribbonPanel.FloatingFrame.Left = point2.X;
         }
     }
 
@@ -1328,7 +1327,7 @@ internal partial class Module1
     internal static int acmgdShowHideableDialogSettingsDialog()
     {
         HideableDialogSettingsDialog hideableDialogSettingsDialog = new HideableDialogSettingsDialog();
-        Application.ShowModalWindow((Window)null, hideableDialogSettingsDialog, true);
+        Application.ShowModalWindow(null, hideableDialogSettingsDialog, true);
         return 0;
     }
 
@@ -1346,8 +1345,8 @@ internal partial class Module1
         RibbonPanel ribbonPanel = qPTab?.RibbonControl?.FindPanelByAlias(QPRibbonTabManager.QPPanelAlias(), false);
         if (ribbonPanel != null && ribbonPanel.FloatingFrame != null)
         {
-            *x = ((Window)ribbonPanel.FloatingFrame).Left;
-            *y = ((Window)ribbonPanel.FloatingFrame).Top;
+            *x = ribbonPanel.FloatingFrame.Left;
+            *y = ribbonPanel.FloatingFrame.Top;
             return true;
         }
         return false;
@@ -1433,7 +1432,7 @@ internal partial class Module1
     internal unsafe static int IsRibbonCtlVisible()
     {
         RibbonPaletteSet ribbonPaletteSet = RibbonServices.RibbonPaletteSet;
-        if ((DisposableWrapper)ribbonPaletteSet == (DisposableWrapper)null)
+        if (ribbonPaletteSet == null)
         {
             return 0;
         }
@@ -1447,7 +1446,7 @@ internal partial class Module1
         {
             // With no host window, WPF visibility is the only signal; with one, the native window
             // must both exist and be visible.
-            return ((UIElement)ribbonControl).IsVisible ? 1 : 0;
+            return ribbonControl.IsVisible ? 1 : 0;
         }
         IntPtr windowHandle = hostWindow.WindowHandle;
         HWND__* ptr = (HWND__*)windowHandle.ToPointer();
@@ -1471,7 +1470,7 @@ internal partial class Module1
     internal static void SwitchQPContextualTab(int bOn)
     {
         RibbonPaletteSet ribbonPaletteSet = RibbonServices.RibbonPaletteSet;
-        if ((DisposableWrapper)ribbonPaletteSet != (DisposableWrapper)null)
+        if (ribbonPaletteSet != null)
         {
             if (bOn != 0)
             {
@@ -1491,7 +1490,7 @@ internal partial class Module1
     internal static int IsRibbonVisible()
     {
         RibbonPaletteSet ribbonPaletteSet = RibbonServices.RibbonPaletteSet;
-        if (((DisposableWrapper)ribbonPaletteSet != (DisposableWrapper)null) && ribbonPaletteSet.Visible)
+        if (ribbonPaletteSet != null && ribbonPaletteSet.Visible)
         {
             return 1;
         }
@@ -1500,13 +1499,13 @@ internal partial class Module1
 
     internal unsafe static CAdUiPaletteSet* acedGetRibbonPaletteSet()
     {
-        if ((DisposableWrapper)RibbonServices.RibbonPaletteSet == (DisposableWrapper)null)
+        if (RibbonServices.RibbonPaletteSet == null)
         {
             return null;
         }
         // Hands native code the palette set's underlying native object without transferring
         // ownership; null means no ribbon exists.
-        IntPtr unmanagedObject = ((DisposableWrapper)RibbonServices.RibbonPaletteSet).UnmanagedObject;
+        IntPtr unmanagedObject = RibbonServices.RibbonPaletteSet.UnmanagedObject;
         return (CAdUiPaletteSet*)unmanagedObject.ToPointer();
     }
 
@@ -1650,7 +1649,7 @@ internal partial class Module1
     internal unsafe static int KeepAliveCookie(void* cookie)
     {
         // Boxes a constant and keeps it alive; the cookie is ignored and the result is always 0.
-        GC.KeepAlive((object)int.MaxValue);
+        GC.KeepAlive(int.MaxValue);
         return 0;
     }
 
@@ -1660,7 +1659,7 @@ internal partial class Module1
         // Exit callbacks are needed when app-domain handlers exist but the domain is no longer
         // marked initialized, or when process handlers exist, the process is not marked
         // initialized and native startup is still in its first state.
-        if ((HasAppDomainExitHandlers() && !AppDomainInitialized) || (HasProcessExitHandlers() && !ProcessInitialized && (int)__native_startup_state == 0))
+        if ((HasAppDomainExitHandlers() && !AppDomainInitialized) || (HasProcessExitHandlers() && !ProcessInitialized && __native_startup_state == __enative_startup_state.__uninitialized))
         {
             return true;
         }

@@ -25,7 +25,7 @@ internal unsafe class TimerMgr : IDisposable
 	public TimerMgr(CAcImpToolTipService* e)
 	{
 		m_pTipService = e;
-		m_hWndTool = (HWND__*)0L;
+		m_hWndTool = null;
 		m_rcTool.Width = 0;
 		m_rcTool.Height = 0;
 	}
