@@ -644,15 +644,8 @@ internal partial class Module1
         // With no manager available, the balloon is dropped without notice.
         if (manager != null)
         {
-            char* ptr = GetAcStringChars(detailMessage);
-            char* ptr2 = GetAcStringChars(mainMessage);
-            char* ptr3 = GetAcStringChars(title);
-            char* ptr4 = GetAcStringChars(appName);
-            InfoBalloonEventArgs infoBalloonEventArgs = new InfoBalloonEventArgs(new string(GetAcStringChars(messageId)), new string(ptr4), new string(ptr3), new string(ptr2), new string(ptr), uri);
-            if (infoBalloonEventArgs != null)
-            {
-                manager.ShowInfoBalloon(infoBalloonEventArgs);
-            }
+            manager.ShowInfoBalloon(new InfoBalloonEventArgs(new string(GetAcStringChars(messageId)), new string(GetAcStringChars(appName)),
+                new string(GetAcStringChars(title)), new string(GetAcStringChars(mainMessage)), new string(GetAcStringChars(detailMessage)), uri));
         }
     }
 
@@ -661,14 +654,8 @@ internal partial class Module1
         InfoBalloonManager manager = InfoBalloonManager.GetManager();
         if (manager != null)
         {
-            char* ptr = GetAcStringChars(xamlFragment);
-            char* ptr2 = GetAcStringChars(title);
-            char* ptr3 = GetAcStringChars(appName);
-            InfoBalloonEventArgs infoBalloonEventArgs = new InfoBalloonEventArgs(new string(GetAcStringChars(messageId)), new string(ptr3), new string(ptr2), new string(ptr));
-            if (infoBalloonEventArgs != null)
-            {
-                manager.ShowInfoBalloon(infoBalloonEventArgs);
-            }
+            manager.ShowInfoBalloon(new InfoBalloonEventArgs(new string(GetAcStringChars(messageId)), new string(GetAcStringChars(appName)),
+                new string(GetAcStringChars(title)), new string(GetAcStringChars(xamlFragment))));
         }
     }
 
@@ -684,17 +671,17 @@ internal partial class Module1
         {
             CAcInfoBalloonManager* ptr = (CAcInfoBalloonManager*)AllocateBlock(8uL);
             bool flag = false;
-            CAcInfoBalloonManager* ptr2;
+            CAcInfoBalloonManager* result;
             try
             {
                 if (ptr != null)
                 {
                     *(void**)ptr = AllocateBlock(1uL);
-                    ptr2 = ptr;
+                    result = ptr;
                 }
                 else
                 {
-                    ptr2 = null;
+                    result = null;
                 }
                 flag = true;
             }
@@ -706,7 +693,7 @@ internal partial class Module1
                     delete(ptr);
                 }
             }
-            balloonManagerInstance = ptr2;
+            balloonManagerInstance = result;
         }
         return balloonManagerInstance;
     }
@@ -985,9 +972,7 @@ internal partial class Module1
     {
         // Allocates a normal handle that keeps the extractor alive until FreeExtractorHandle runs;
         // the box takes ownership.
-        GCHandle value = GCHandle.Alloc(extractor);
-        IntPtr intPtr = (IntPtr)value;
-        *(void**)p = intPtr.ToPointer();
+        *(IntPtr*)p = (IntPtr)GCHandle.Alloc(extractor);
         return p;
     }
 
@@ -1012,8 +997,6 @@ internal partial class Module1
 
     internal unsafe static void ConstructXmlAttribute(NativeCell* alloc, AcDMMXMLAttribute* _Ptr, AcDMMXMLAttribute* _Val)
     {
-        void* pParameter = _Ptr;
-        AcDMMXMLAttribute* ptr3 = _Ptr;
         bool flag = false;
         try
         {
@@ -1029,15 +1012,13 @@ internal partial class Module1
         {
             if (!flag)
             {
-                delete(ptr3, pParameter);
+                delete(_Ptr, _Ptr);
             }
         }
     }
 
     internal unsafe static void ConstructPlotProperty(StdAuAllocator* _this, AcDMMEPlotProperty* _Ptr, AcDMMEPlotProperty* _Val)
     {
-        void* pParameter = _Ptr;
-        AcDMMEPlotProperty* ptr3 = _Ptr;
         bool flag = false;
         try
         {
@@ -1051,7 +1032,7 @@ internal partial class Module1
         {
             if (!flag)
             {
-                delete(ptr3, pParameter);
+                delete(_Ptr, _Ptr);
             }
         }
     }
@@ -1111,24 +1092,23 @@ internal partial class Module1
             RibbonControl ribbonControl = ribbonPaletteSet.RibbonControl;
             QPRibbonTabManager.AddRibbonEventHandlers(ribbonControl);
             RibbonTab qPTab = QPRibbonTabManager.GetQPTab();
-            RibbonTab ribbonTab = ribbonControl.FindTab(QPRibbonTabManager.QPTabId());
-            RibbonPanel ribbonPanel2;
+            RibbonTab shownTab = ribbonControl.FindTab(QPRibbonTabManager.QPTabId());
             // The tab is already registered and present in the ribbon, so the panel has already
             // been set up and nothing is attached twice.
-            if (qPTab != null && (ribbonTab == qPTab))
+            if (qPTab != null && shownTab == qPTab)
             {
                 return;
             }
-            RibbonTab ribbonTab2 = ribbonPaletteSet.RibbonContent.FindContextualTab(QPRibbonTabManager.QPTabId());
-            if (ribbonTab2 != null)
+            RibbonTab contextualTab = ribbonPaletteSet.RibbonContent.FindContextualTab(QPRibbonTabManager.QPTabId());
+            if (contextualTab != null)
             {
-                ribbonTab2.IsActive = true;
+                contextualTab.IsActive = true;
                 // The panel is looked up in the ribbon control first and then in the contextual
                 // tab; without either, setup stops before any handlers are attached.
                 RibbonPanel ribbonPanel = ribbonControl.FindPanelByAlias(QPRibbonTabManager.QPPanelAlias(), false);
                 if (ribbonPanel == null)
                 {
-                    ribbonPanel = ribbonTab2.FindPanelByAlias(QPRibbonTabManager.QPPanelAlias());
+                    ribbonPanel = contextualTab.FindPanelByAlias(QPRibbonTabManager.QPPanelAlias());
                     if (ribbonPanel == null)
                     {
                         return;
@@ -1144,36 +1124,36 @@ internal partial class Module1
                 ribbonPanel.Floated += OnQPPanelFloated;
                 ribbonPanel.Expanded += OnQPPanelExpanded;
                 ribbonPanel.Collapsed += OnQPPanelCollapsed;
-                ribbonTab2.ShowTitle = false;
+                contextualTab.ShowTitle = false;
                 ribbonPanel.CanDock = false;
                 ribbonPanel.CanToggleOrientation = false;
                 // The panel starts off-screen at (-1000, -1000) so it does not show at a default
                 // spot before native code positions it.
-                Point point = (ribbonPanel.InitialFloatingLocation = new Point(-1000.0, -1000.0));
+                ribbonPanel.InitialFloatingLocation = new Point(-1000.0, -1000.0);
                 // The contextual tab set has to be shown before the tab is looked up again,
                 // because the tab and its panel are searched for again after this point.
                 RibbonServicesInternal.ShowContextualTabSet(QPRibbonTabManager.QPTabSetId(), true, true);
                 QPRibbonTabManager.SetQPTab(ribbonControl.FindTab(QPRibbonTabManager.QPTabId()));
-                ribbonPanel2 = ribbonControl.FindPanelByAlias(QPRibbonTabManager.QPPanelAlias(), false);
+                RibbonPanel shownPanel = ribbonControl.FindPanelByAlias(QPRibbonTabManager.QPPanelAlias(), false);
                 // A panel that is already floating only needs frame handlers; otherwise setting
                 // IsFloating creates the frame.
-                if (ribbonPanel2.IsFloating)
+                if (shownPanel.IsFloating)
                 {
-                    if (ribbonPanel2.FloatingFrame != null)
+                    if (shownPanel.FloatingFrame != null)
                     {
                         QPRibbonTabManager.AddFrameEventHandlers();
                     }
                 }
                 else
                 {
-                    ribbonPanel2.IsFloating = true;
+                    shownPanel.IsFloating = true;
                 }
                 // The frame is moved off-screen again because floating the panel may have placed
                 // it on-screen.
-                if (ribbonPanel2.FloatingFrame != null)
+                if (shownPanel.FloatingFrame != null)
                 {
-                    ribbonPanel2.FloatingFrame.Left = -1000.0;
-                    ribbonPanel2.FloatingFrame.Top = -1000.0;
+                    shownPanel.FloatingFrame.Left = -1000.0;
+                    shownPanel.FloatingFrame.Top = -1000.0;
                 }
             }
         }
@@ -1208,9 +1188,8 @@ internal partial class Module1
             // panel left off-screen is brought into view.
             Point point = new Point(ribbonPanel.FloatingFrame.Left, ribbonPanel.FloatingFrame.Top);
             VerifyForDisplayContraint(ref point, ribbonPanel);
-            Point point2 = point;
-            ribbonPanel.FloatingFrame.Top = point2.Y;
-            ribbonPanel.FloatingFrame.Left = point2.X;
+            ribbonPanel.FloatingFrame.Top = point.Y;
+            ribbonPanel.FloatingFrame.Left = point.X;
         }
     }
 
@@ -1253,9 +1232,8 @@ internal partial class Module1
             // The requested location is clamped to the display before it is applied; the move is
             // skipped unless the panel is floating and has a frame.
             VerifyForDisplayContraint(ref point, ribbonPanel);
-            Point point2 = point;
-            ribbonPanel.FloatingFrame.Top = point2.Y;
-            ribbonPanel.FloatingFrame.Left = point2.X;
+            ribbonPanel.FloatingFrame.Top = point.Y;
+            ribbonPanel.FloatingFrame.Left = point.X;
         }
     }
 
@@ -1292,35 +1270,33 @@ internal partial class Module1
         {
             return null;
         }
-        char* result = null;
-        IntPtr intPtr = Marshal.StringToHGlobalUni(ribbonDynamicHelpData);
+        IntPtr globalCopy = Marshal.StringToHGlobalUni(ribbonDynamicHelpData);
         // Buffer size in bytes is (length + 1) * 2 so the terminating null fits; for example a
         // 10-character string needs 22 bytes. A count above the signed 64-bit maximum is clamped
         // to ulong.MaxValue instead of wrapping when doubled.
-        ulong num = (ulong)(ribbonDynamicHelpData.Length + 1);
-        ulong num2;
-        if (num <= 9223372036854775807L)
+        ulong count = (ulong)(ribbonDynamicHelpData.Length + 1);
+        ulong byteCount;
+        if (count <= long.MaxValue)
         {
-            num2 = num * 2uL;
+            byteCount = count * 2uL;
         }
         else
         {
-            num2 = ulong.MaxValue;
+            byteCount = ulong.MaxValue;
         }
         // The caller owns this buffer and must release it with the C runtime's free, not with
         // Marshal.FreeHGlobal.
-        result = (char*)AllocateRaw(num2);
+        char* result = (char*)AllocateRaw(byteCount);
         if (result == null)
         {
             // The temporary global copy is released on both paths so it never leaks.
-            Marshal.FreeHGlobal(intPtr);
+            Marshal.FreeHGlobal(globalCopy);
             return null;
         }
-        char* ptr = (char*)(intPtr.ToPointer());
         // The destination size is given in characters, not bytes, and includes the terminating
         // null.
-        wcscpy_s(result, (ulong)(ribbonDynamicHelpData.Length + 1), ptr);
-        Marshal.FreeHGlobal(intPtr);
+        wcscpy_s(result, count, (char*)globalCopy.ToPointer());
+        Marshal.FreeHGlobal(globalCopy);
         return result;
     }
 
@@ -1383,8 +1359,8 @@ internal partial class Module1
             dwExpandHeight += 8u;
             dwHeight += 8u;
             // Docked and floating heights always match the adjusted base height.
-            double dockedHeight = (ribbonPanel.FloatingHeight = dwHeight);
-            ribbonPanel.DockedHeight = dockedHeight;
+            ribbonPanel.FloatingHeight = dwHeight;
+            ribbonPanel.DockedHeight = dwHeight;
             // An expanded height that is not larger than the base height becomes NaN, so the panel
             // gets no separate expanded height.
             ribbonPanel.ExpandedHeight = ((dwExpandHeight <= dwHeight) ? double.NaN : ((double)dwExpandHeight));
@@ -1425,8 +1401,7 @@ internal partial class Module1
 
     internal unsafe static int ClassIsVetoed(AcRxClass* pCls)
     {
-        IntPtr classPtr = new IntPtr(pCls);
-        return ObjectPropertyManagerProperties.ClassIsVetoed((RXClass)RXObject.Create(classPtr, false), true) ? 1 : 0;
+        return ObjectPropertyManagerProperties.ClassIsVetoed((RXClass)RXObject.Create(new IntPtr(pCls), false), true) ? 1 : 0;
     }
 
     internal unsafe static int IsRibbonCtlVisible()
@@ -1448,9 +1423,8 @@ internal partial class Module1
             // must both exist and be visible.
             return ribbonControl.IsVisible ? 1 : 0;
         }
-        IntPtr windowHandle = hostWindow.WindowHandle;
-        HWND__* ptr = (HWND__*)windowHandle.ToPointer();
-        if (IsWindow(ptr) != 0 && IsWindowVisible(ptr) != 0)
+        HWND__* hWnd = (HWND__*)hostWindow.WindowHandle.ToPointer();
+        if (IsWindow(hWnd) != 0 && IsWindowVisible(hWnd) != 0)
         {
             return 1;
         }
@@ -1505,8 +1479,7 @@ internal partial class Module1
         }
         // Hands native code the palette set's underlying native object without transferring
         // ownership; null means no ribbon exists.
-        IntPtr unmanagedObject = RibbonServices.RibbonPaletteSet.UnmanagedObject;
-        return (CAdUiPaletteSet*)unmanagedObject.ToPointer();
+        return (CAdUiPaletteSet*)RibbonServices.RibbonPaletteSet.UnmanagedObject.ToPointer();
     }
 
     internal unsafe static void ReleaseToolTipHandle()
