@@ -64,7 +64,7 @@ internal partial class Module1
     }
 
     /// <summary>Tells the listener of event 2 that the floating frame moved.</summary>
-    internal unsafe static void pb(QPPanelEventService* service)
+    internal unsafe static void NotifyQPPanelMoved(QPPanelEventService* service)
     {
         RaisePanelEvent(service->Event2, 2, 0);
     }

@@ -567,9 +567,9 @@ internal partial class Module1
     public extern static void Sleep(uint p0);
 
     /// <summary>Raises the module's load failure with its message and the original exception.</summary>
-    public static void ReportError(string p0, Exception p1)
+    public static void ReportError(string message, Exception innerException)
     {
-        throw new ModuleLoadException(p0, p1);
+        throw new ModuleLoadException(message, innerException);
     }
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
@@ -583,9 +583,9 @@ internal partial class Module1
     public extern static void ClearErrors();
 
     /// <summary>Raises the module's load failure keeping both the original and the cleanup failure.</summary>
-    public static void ChainException(Exception p0, Exception p1)
+    public static void ChainException(Exception innerException, Exception cleanupException)
     {
-        throw new ModuleLoadException("The C++ module failed to load and its cleanup failed.\n", p0, p1);
+        throw new ModuleLoadException("The C++ module failed to load and its cleanup failed.\n", innerException, cleanupException);
     }
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
@@ -623,7 +623,7 @@ internal partial class Module1
     [SuppressUnmanagedCodeSecurity]
     public unsafe extern static void* _encoded_null();
 
-    internal unsafe static void ShowInfoBalloon(CAcImpInfoBalloonManager* e, AcString* messageId, AcString* appName, AcString* title, AcString* mainMessage, AcString* detailMessage, AcString* imageUri)
+    internal unsafe static void ShowInfoBalloon(CAcImpInfoBalloonManager* pThis, AcString* messageId, AcString* appName, AcString* title, AcString* mainMessage, AcString* detailMessage, AcString* imageUri)
     {
         Uri uri = null;
         // An image URI is built only for a non-empty string; a malformed URI asserts in debug
@@ -649,7 +649,7 @@ internal partial class Module1
         }
     }
 
-    internal unsafe static void ShowXamlInfoBalloon(CAcImpInfoBalloonManager* e, AcString* messageId, AcString* appName, AcString* title, AcString* xamlFragment)
+    internal unsafe static void ShowXamlInfoBalloon(CAcImpInfoBalloonManager* pThis, AcString* messageId, AcString* appName, AcString* title, AcString* xamlFragment)
     {
         InfoBalloonManager manager = InfoBalloonManager.GetManager();
         if (manager != null)
@@ -659,9 +659,9 @@ internal partial class Module1
         }
     }
 
-    internal unsafe static char* ToCharPointer(AcString* e)
+    internal unsafe static char* ToCharPointer(AcString* str)
     {
-        return GetAcStringChars(e);
+        return GetAcStringChars(str);
     }
 
     internal unsafe static CAcInfoBalloonManager* GetBalloonManagerPointer()
@@ -698,46 +698,46 @@ internal partial class Module1
         return balloonManagerInstance;
     }
 
-    internal unsafe static CAcInfoBalloonManager* InitBalloonManager(CAcInfoBalloonManager* e)
+    internal unsafe static CAcInfoBalloonManager* InitBalloonManager(CAcInfoBalloonManager* pThis)
     {
-        *(void**)e = AllocateBlock(1uL);
-        return e;
+        *(void**)pThis = AllocateBlock(1uL);
+        return pThis;
     }
 
-    internal unsafe static void ReleaseBalloonManager(CAcInfoBalloonManager* e)
+    internal unsafe static void ReleaseBalloonManager(CAcInfoBalloonManager* pThis)
     {
         // Clearing the slot after the delete makes a second release a no-op.
-        void* ptr = *(void**)e;
+        void* ptr = *(void**)pThis;
         if (ptr != null)
         {
             delete(ptr);
-            *(long*)e = 0L;
+            *(long*)pThis = 0L;
         }
     }
 
-    internal unsafe static void ShowBalloon(CAcInfoBalloonManager* e, AcString* messageId, AcString* appName, AcString* title, AcString* mainMessage, AcString* detailMessage, AcString* imageUri)
+    internal unsafe static void ShowBalloon(CAcInfoBalloonManager* pThis, AcString* messageId, AcString* appName, AcString* title, AcString* mainMessage, AcString* detailMessage, AcString* imageUri)
     {
         // The first slot of the manager points to the implementation; when it is null, calls do
         // nothing.
-        CAcImpInfoBalloonManager* ptr = *(CAcImpInfoBalloonManager**)e;
+        CAcImpInfoBalloonManager* ptr = *(CAcImpInfoBalloonManager**)pThis;
         if (ptr != null)
         {
             ShowInfoBalloon(ptr, messageId, appName, title, mainMessage, detailMessage, imageUri);
         }
     }
 
-    internal unsafe static void ShowXamlBalloon(CAcInfoBalloonManager* e, AcString* messageId, AcString* appName, AcString* title, AcString* xamlFragment)
+    internal unsafe static void ShowXamlBalloon(CAcInfoBalloonManager* pThis, AcString* messageId, AcString* appName, AcString* title, AcString* xamlFragment)
     {
-        CAcImpInfoBalloonManager* ptr = *(CAcImpInfoBalloonManager**)e;
+        CAcImpInfoBalloonManager* ptr = *(CAcImpInfoBalloonManager**)pThis;
         if (ptr != null)
         {
             ShowXamlInfoBalloon(ptr, messageId, appName, title, xamlFragment);
         }
     }
 
-    internal unsafe static void ShowBalloon(CAcInfoBalloonManager* e, AcString* messageId, AcString* appName, AcString* title, AcString* mainMessage, AcString* detailMessage, AcString* imageUri, HINSTANCE__* hResInst)
+    internal unsafe static void ShowBalloon(CAcInfoBalloonManager* pThis, AcString* messageId, AcString* appName, AcString* title, AcString* mainMessage, AcString* detailMessage, AcString* imageUri, HINSTANCE__* hResInst)
     {
-        CAcImpInfoBalloonManager* ptr = *(CAcImpInfoBalloonManager**)e;
+        CAcImpInfoBalloonManager* ptr = *(CAcImpInfoBalloonManager**)pThis;
         if (ptr != null)
         {
             ShowInfoBalloon(ptr, messageId, appName, title, mainMessage, detailMessage, imageUri, hResInst);
@@ -929,11 +929,11 @@ internal partial class Module1
         return (DxNotificationManager)gCHandle.Target;
     }
 
-    internal unsafe static void* DeletePlotProperty(AcDMMEPlotProperty* p, uint a)
+    internal unsafe static void* DeletePlotProperty(AcDMMEPlotProperty* p, uint flags)
     {
         DestroyPlotProperty(p);
         // Bit 0 of the flags means the memory is released as well as destroyed.
-        if ((a & 1) != 0)
+        if ((flags & 1) != 0)
         {
             delete(p);
         }

@@ -50,12 +50,12 @@ public class QPRibbonTabManager
     {
         if (Module1.QPFrameCaptionHeight == 0)
         {
-            RibbonTab mQPTab = GetQPTab();
+            RibbonTab tab = GetQPTab();
             RibbonPanel panel = null;
-            if (mQPTab != null && mQPTab.RibbonControl != null)
+            if (tab != null && tab.RibbonControl != null)
             {
                 string alias = QPPanelAlias();
-                panel = mQPTab.RibbonControl.FindPanelByAlias(alias, false);
+                panel = tab.RibbonControl.FindPanelByAlias(alias, false);
             }
 
             if (panel != null)
@@ -93,7 +93,7 @@ public class QPRibbonTabManager
                 if (mX != x || mY != (UInt32)frame.Top)
                 {
                     QPPanelEventService* service = Module1.GetQPPanelEventService();
-                    Module1.pb(service);
+                    Module1.NotifyQPPanelMoved(service);
                 }
             }
         }

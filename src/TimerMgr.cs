@@ -22,9 +22,9 @@ internal unsafe class TimerMgr : IDisposable
 	public int m_x;
 	public int m_y;
 
-	public TimerMgr(CAcImpToolTipService* e)
+	public TimerMgr(CAcImpToolTipService* pTipService)
 	{
-		m_pTipService = e;
+		m_pTipService = pTipService;
 		m_hWndTool = null;
 		m_rcTool.Width = 0;
 		m_rcTool.Height = 0;

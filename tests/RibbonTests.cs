@@ -102,7 +102,7 @@ public unsafe class RibbonTests : IDisposable
         Module1.AttachPanelEvents(Module1.GetQPPanelEventService(), (void*)Marshal.GetFunctionPointerForDelegate(listener));
         Module1.OnQPPanelExpanded(null, EventArgs.Empty);
         Module1.OnQPPanelCollapsed(null, EventArgs.Empty);
-        Module1.pb(Module1.GetQPPanelEventService());
+        Module1.NotifyQPPanelMoved(Module1.GetQPPanelEventService());
         Module1.AttachPanelEvents(Module1.GetQPPanelEventService(), null);
         GC.KeepAlive(listener);
         Assert.Equal("1:1 1:0 2:0 ", heard);
